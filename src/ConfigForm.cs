@@ -2,6 +2,7 @@ using sps_signer.Properties;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.Text.Json;
 using System.Threading.Tasks;
 using System.Windows.Forms;
@@ -167,11 +168,7 @@ namespace sps_signer
             label.SetBounds(2, 2, row.Width - 48, 34);
             label.AutoEllipsis = true;
             row.Controls.Add(label);
-            PictureBox edit = new PictureBox();
-            edit.SetBounds(row.Width - 44, 12, 16, 16);
-            edit.Image = Resources.icon_edit;
-            edit.Cursor = Cursors.Hand;
-            edit.Click += (s, e) =>
+            addIcon(row, Resources.icon_edit, row.Width - 44, (s, e) =>
             {
                 CertificateData data = selectCertificate();
                 if (data != null)
@@ -179,23 +176,27 @@ namespace sps_signer
                     _clients[token] = data;
                     drawRow(token);
                 }
-            };
-            row.Controls.Add(edit);
-            PictureBox delete = new PictureBox();
-            delete.SetBounds(row.Width - 22, 12, 16, 16);
-            delete.Image = Resources.icon_delete;
-            delete.Cursor = Cursors.Hand;
-            delete.Click += (s, e) =>
+            });
+            addIcon(row, Resources.icon_delete, row.Width - 22, (s, e) =>
             {
                 _clients.Remove(token);
                 _rows.Remove(token);
                 clientsPanel.Controls.Remove(row);
                 row.Dispose();
-            };
-            row.Controls.Add(delete);
+            });
             _rows[token] = label;
             clientsPanel.Controls.Add(row);
             drawRow(token);
+        }
+
+        private static void addIcon(Panel row, Image image, int left, EventHandler click)
+        {
+            PictureBox icon = new PictureBox();
+            icon.SetBounds(left, 12, 16, 16);
+            icon.Image = image;
+            icon.Cursor = Cursors.Hand;
+            icon.Click += click;
+            row.Controls.Add(icon);
         }
 
         private void drawRow(Guid token)
