@@ -174,9 +174,9 @@ namespace sps_signer
                 // Validity as left after SaveSettings decides whether the new clients take effect.
                 if (_settings.Valid)
                 {
-                    _data = data;
-                    if (_data != null)
+                    if (data != null)
                     {
+                        _data = data;
                         _certificate = new Dictionary<Guid, string>();
                         foreach (KeyValuePair<Guid, CertificateData> client in _data)
                         {
@@ -333,12 +333,12 @@ namespace sps_signer
         /// Runs off the UI thread. Menu changes go through invokeStartMenu and invokeStopMenu,
         /// messages through balloon tips.
         /// </summary>
-        private async void workerLoop()
+        private async Task workerLoop()
         {
             _exit = false;
             SpsLogger.LogInformation("Сервис запущен, версия {0}", GetAppVersion());
             ShowPopupInformation("Сервис запущен");
-            Task.Factory.StartNew(new Action(invokeStartMenu));
+            Task startMenu = Task.Factory.StartNew(new Action(invokeStartMenu));
             // Starting at int.MaxValue makes the first pass process at once. Each pass sleeps 500
             // ms and a batch runs after Interval*2+1 passes: with Interval 30, about 30.5 s plus
             // processing time.
@@ -382,7 +382,7 @@ namespace sps_signer
                 Thread.Sleep(500);
                 counter++;
             } while (!_exit);
-            Task.Factory.StartNew(new Action(invokeStopMenu));
+            startMenu.ContinueWith(t => invokeStopMenu());
             ShowPopupInformation("Сервис остановлен");
             await SpsLogger.LogInformation("Сервис остановлен");
         }
@@ -507,6 +507,8 @@ namespace sps_signer
         /// </summary>
         private async void startSignerTask()
         {
+            startMenuItem.Enabled = false;
+            configMenuItem.Enabled = false;
             // проверяем срок действия сертификатов и всякие контейнеры
             List<Guid> marked_for_removal = new List<Guid>();
             foreach (KeyValuePair<Guid, CertificateData> client in _data)
@@ -568,10 +570,12 @@ namespace sps_signer
             {
                 // Nothing starts unless at least one entry passed both the container check and
                 // registration.
-                _task = Task.Factory.StartNew(new Action(workerLoop));
+                _task = Task.Run(new Func<Task>(workerLoop));
             }
             else
             {
+                startMenuItem.Enabled = true;
+                configMenuItem.Enabled = true;
                 ShowPopupError("Запуск невозможен, нет ни одной рабочей конфигурации");
                 await SpsLogger.LogError("Запуск невозможен, нет ни одной рабочей конфигурации");
             }

@@ -166,7 +166,7 @@ namespace sps_signer
             
             try
             {
-                var prepareObj = JsonDocument.Parse(payload);
+                using (var prepareObj = JsonDocument.Parse(payload))
 
                 // get the enumerator
                 foreach (var element in prepareObj.RootElement.EnumerateArray())

@@ -48,16 +48,21 @@ namespace sps_signer
             string fileName = string.Format(@"{0}\{1}\{2:yyyy-MM-dd}.txt", Application.StartupPath, logFolder, now);
 
             mutexObj.WaitOne();
-
-            // Recreated on every write so a deleted log folder does not make AppendText fail; it
-            // does nothing when the folder exists.
-            Directory.CreateDirectory(string.Format(@"{0}\{1}", Application.StartupPath, logFolder));
-
-            using (StreamWriter outputFile = File.AppendText(fileName))
+            try
             {
-                outputFile.WriteLine(line);
+                // Recreated on every write so a deleted log folder does not make AppendText fail; it
+                // does nothing when the folder exists.
+                Directory.CreateDirectory(string.Format(@"{0}\{1}", Application.StartupPath, logFolder));
+
+                using (StreamWriter outputFile = File.AppendText(fileName))
+                {
+                    outputFile.WriteLine(line);
+                }
             }
-            mutexObj.ReleaseMutex();
+            finally
+            {
+                mutexObj.ReleaseMutex();
+            }
         }
 
         #region --Interface (public) methods--

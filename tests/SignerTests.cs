@@ -117,6 +117,15 @@ namespace sps_signer.Tests
         [Fact]
         public async Task AutostartSignsEveryDocumentOfTheToken()
         {
+            // A log write that fails (a folder stands where the file goes) must not keep the log locked.
+            string log = string.Format(@"{0}\log\{1:yyyy-MM-dd}.txt", Application.StartupPath, DateTime.Now);
+            if (File.Exists(log)) File.Delete(log);
+            Directory.CreateDirectory(log);
+            await Assert.ThrowsAnyAsync<Exception>(() => SpsLogger.LogError("-"));
+            Directory.Delete(log);
+            Task written = Task.WhenAll(Enumerable.Range(0, 4).Select(i => SpsLogger.LogInformation("{0}", i)));
+            Assert.Same(written, await Task.WhenAny(written, Task.Delay(5000)));
+
             CertificateData nopin = Cert("Сертификат без PIN");
             Guid token = Guid.NewGuid(), spent = Guid.NewGuid();
             string data = Path.GetTempFileName();
