@@ -28,14 +28,14 @@ namespace sps_signer
 		/// </summary>
 		private void InitializeComponent()
 		{
-			label1 = new System.Windows.Forms.Label();
+			urlLabel = new System.Windows.Forms.Label();
 			urlTextBox = new System.Windows.Forms.TextBox();
-			label2 = new System.Windows.Forms.Label();
+			intervalLabel = new System.Windows.Forms.Label();
 			intervalUpDown = new System.Windows.Forms.NumericUpDown();
 			autostartCheckBox = new System.Windows.Forms.CheckBox();
-			label3 = new System.Windows.Forms.Label();
+			clientsLabel = new System.Windows.Forms.Label();
 			clientsPanel = new System.Windows.Forms.FlowLayoutPanel();
-			label4 = new System.Windows.Forms.Label();
+			tokenLabel = new System.Windows.Forms.Label();
 			tokenTextBox = new System.Windows.Forms.TextBox();
 			addButton = new System.Windows.Forms.Button();
 			tokenLinkButton = new System.Windows.Forms.Button();
@@ -45,12 +45,12 @@ namespace sps_signer
 			((System.ComponentModel.ISupportInitialize)intervalUpDown).BeginInit();
 			SuspendLayout();
 			// 
-			// label1
+			// urlLabel
 			// 
-			label1.AutoSize = true;
-			label1.Location = new System.Drawing.Point(12, 9);
-			label1.Name = "label1";
-			label1.Text = "Адрес сервиса:";
+			urlLabel.AutoSize = true;
+			urlLabel.Location = new System.Drawing.Point(12, 9);
+			urlLabel.Name = "urlLabel";
+			urlLabel.Text = "Адрес сервиса:";
 			// 
 			// urlTextBox
 			// 
@@ -59,12 +59,12 @@ namespace sps_signer
 			urlTextBox.Size = new System.Drawing.Size(456, 20);
 			urlTextBox.TabIndex = 0;
 			// 
-			// label2
+			// intervalLabel
 			// 
-			label2.AutoSize = true;
-			label2.Location = new System.Drawing.Point(12, 56);
-			label2.Name = "label2";
-			label2.Text = "Интервал опроса, сек:";
+			intervalLabel.AutoSize = true;
+			intervalLabel.Location = new System.Drawing.Point(12, 56);
+			intervalLabel.Name = "intervalLabel";
+			intervalLabel.Text = "Интервал опроса, сек:";
 			// 
 			// intervalUpDown
 			// 
@@ -85,12 +85,12 @@ namespace sps_signer
 			autostartCheckBox.Text = "Запускать при входе в систему";
 			autostartCheckBox.UseVisualStyleBackColor = true;
 			// 
-			// label3
+			// clientsLabel
 			// 
-			label3.AutoSize = true;
-			label3.Location = new System.Drawing.Point(12, 84);
-			label3.Name = "label3";
-			label3.Text = "Клиенты:";
+			clientsLabel.AutoSize = true;
+			clientsLabel.Location = new System.Drawing.Point(12, 84);
+			clientsLabel.Name = "clientsLabel";
+			clientsLabel.Text = "Клиенты:";
 			// 
 			// clientsPanel
 			// 
@@ -100,12 +100,12 @@ namespace sps_signer
 			clientsPanel.Size = new System.Drawing.Size(456, 200);
 			clientsPanel.TabIndex = 3;
 			// 
-			// label4
+			// tokenLabel
 			// 
-			label4.AutoSize = true;
-			label4.Location = new System.Drawing.Point(12, 314);
-			label4.Name = "label4";
-			label4.Text = "Токен:";
+			tokenLabel.AutoSize = true;
+			tokenLabel.Location = new System.Drawing.Point(12, 314);
+			tokenLabel.Name = "tokenLabel";
+			tokenLabel.Text = "Токен:";
 			// 
 			// tokenTextBox
 			// 
@@ -176,14 +176,14 @@ namespace sps_signer
 			Controls.Add(tokenLinkButton);
 			Controls.Add(addButton);
 			Controls.Add(tokenTextBox);
-			Controls.Add(label4);
+			Controls.Add(tokenLabel);
 			Controls.Add(clientsPanel);
-			Controls.Add(label3);
+			Controls.Add(clientsLabel);
 			Controls.Add(autostartCheckBox);
 			Controls.Add(intervalUpDown);
-			Controls.Add(label2);
+			Controls.Add(intervalLabel);
 			Controls.Add(urlTextBox);
-			Controls.Add(label1);
+			Controls.Add(urlLabel);
 			FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			MinimizeBox = false;
@@ -198,14 +198,14 @@ namespace sps_signer
 
 		#endregion
 
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label urlLabel;
 		private System.Windows.Forms.TextBox urlTextBox;
-		private System.Windows.Forms.Label label2;
+		private System.Windows.Forms.Label intervalLabel;
 		private System.Windows.Forms.NumericUpDown intervalUpDown;
 		private System.Windows.Forms.CheckBox autostartCheckBox;
-		private System.Windows.Forms.Label label3;
+		private System.Windows.Forms.Label clientsLabel;
 		private System.Windows.Forms.FlowLayoutPanel clientsPanel;
-		private System.Windows.Forms.Label label4;
+		private System.Windows.Forms.Label tokenLabel;
 		private System.Windows.Forms.TextBox tokenTextBox;
 		private System.Windows.Forms.Button addButton;
 		private System.Windows.Forms.Button tokenLinkButton;

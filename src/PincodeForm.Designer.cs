@@ -28,19 +28,19 @@ namespace sps_signer
 		/// </summary>
 		private void InitializeComponent()
 		{
-			label1 = new System.Windows.Forms.Label();
+			promptLabel = new System.Windows.Forms.Label();
 			tokenLabel = new System.Windows.Forms.Label();
 			pincodeTextBox = new System.Windows.Forms.TextBox();
-			button1 = new System.Windows.Forms.Button();
-			button2 = new System.Windows.Forms.Button();
+			okButton = new System.Windows.Forms.Button();
+			cancelButton = new System.Windows.Forms.Button();
 			SuspendLayout();
 			// 
-			// label1
+			// promptLabel
 			// 
-			label1.AutoSize = true;
-			label1.Location = new System.Drawing.Point(12, 12);
-			label1.Name = "label1";
-			label1.Text = "Введите PIN-код ключевого контейнера для токена";
+			promptLabel.AutoSize = true;
+			promptLabel.Location = new System.Drawing.Point(12, 12);
+			promptLabel.Name = "promptLabel";
+			promptLabel.Text = "Введите PIN-код ключевого контейнера для токена";
 			// 
 			// tokenLabel
 			// 
@@ -56,38 +56,38 @@ namespace sps_signer
 			pincodeTextBox.TabIndex = 0;
 			pincodeTextBox.UseSystemPasswordChar = true;
 			// 
-			// button1
+			// okButton
 			// 
-			button1.DialogResult = System.Windows.Forms.DialogResult.OK;
-			button1.Location = new System.Drawing.Point(172, 96);
-			button1.Name = "button1";
-			button1.Size = new System.Drawing.Size(75, 23);
-			button1.TabIndex = 1;
-			button1.Text = "OK";
-			button1.UseVisualStyleBackColor = true;
+			okButton.DialogResult = System.Windows.Forms.DialogResult.OK;
+			okButton.Location = new System.Drawing.Point(172, 96);
+			okButton.Name = "okButton";
+			okButton.Size = new System.Drawing.Size(75, 23);
+			okButton.TabIndex = 1;
+			okButton.Text = "OK";
+			okButton.UseVisualStyleBackColor = true;
 			// 
-			// button2
+			// cancelButton
 			// 
-			button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			button2.Location = new System.Drawing.Point(253, 96);
-			button2.Name = "button2";
-			button2.Size = new System.Drawing.Size(75, 23);
-			button2.TabIndex = 2;
-			button2.Text = "Отмена";
-			button2.UseVisualStyleBackColor = true;
+			cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			cancelButton.Location = new System.Drawing.Point(253, 96);
+			cancelButton.Name = "cancelButton";
+			cancelButton.Size = new System.Drawing.Size(75, 23);
+			cancelButton.TabIndex = 2;
+			cancelButton.Text = "Отмена";
+			cancelButton.UseVisualStyleBackColor = true;
 			// 
 			// PincodeForm
 			// 
-			AcceptButton = button1;
-			CancelButton = button2;
+			AcceptButton = okButton;
+			CancelButton = cancelButton;
 			AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			ClientSize = new System.Drawing.Size(340, 131);
-			Controls.Add(button2);
-			Controls.Add(button1);
+			Controls.Add(cancelButton);
+			Controls.Add(okButton);
 			Controls.Add(pincodeTextBox);
 			Controls.Add(tokenLabel);
-			Controls.Add(label1);
+			Controls.Add(promptLabel);
 			FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
 			MinimizeBox = false;
@@ -100,10 +100,10 @@ namespace sps_signer
 
 		#endregion
 
-		private System.Windows.Forms.Label label1;
+		private System.Windows.Forms.Label promptLabel;
 		private System.Windows.Forms.Label tokenLabel;
 		private System.Windows.Forms.TextBox pincodeTextBox;
-		private System.Windows.Forms.Button button1;
-		private System.Windows.Forms.Button button2;
+		private System.Windows.Forms.Button okButton;
+		private System.Windows.Forms.Button cancelButton;
 	}
 }

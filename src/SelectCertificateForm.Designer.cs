@@ -29,8 +29,8 @@ namespace sps_signer
 		private void InitializeComponent()
 		{
 			flowCertLayoutPanel = new System.Windows.Forms.FlowLayoutPanel();
-			button1 = new System.Windows.Forms.Button();
-			button2 = new System.Windows.Forms.Button();
+			chooseButton = new System.Windows.Forms.Button();
+			cancelButton = new System.Windows.Forms.Button();
 			SuspendLayout();
 			// 
 			// flowCertLayoutPanel
@@ -40,33 +40,33 @@ namespace sps_signer
 			flowCertLayoutPanel.Size = new System.Drawing.Size(505, 481);
 			flowCertLayoutPanel.TabIndex = 0;
 			// 
-			// button1
+			// chooseButton
 			// 
-			button1.Location = new System.Drawing.Point(315, 511);
-			button1.Name = "button1";
-			button1.Size = new System.Drawing.Size(75, 23);
-			button1.TabIndex = 1;
-			button1.Text = "Выбор";
-			button1.UseVisualStyleBackColor = true;
-			button1.Click += OnChoose;
+			chooseButton.Location = new System.Drawing.Point(315, 511);
+			chooseButton.Name = "chooseButton";
+			chooseButton.Size = new System.Drawing.Size(75, 23);
+			chooseButton.TabIndex = 1;
+			chooseButton.Text = "Выбор";
+			chooseButton.UseVisualStyleBackColor = true;
+			chooseButton.Click += OnChoose;
 			// 
-			// button2
+			// cancelButton
 			// 
-			button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			button2.Location = new System.Drawing.Point(442, 511);
-			button2.Name = "button2";
-			button2.Size = new System.Drawing.Size(75, 23);
-			button2.TabIndex = 2;
-			button2.Text = "Отмена";
-			button2.UseVisualStyleBackColor = true;
+			cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+			cancelButton.Location = new System.Drawing.Point(442, 511);
+			cancelButton.Name = "cancelButton";
+			cancelButton.Size = new System.Drawing.Size(75, 23);
+			cancelButton.TabIndex = 2;
+			cancelButton.Text = "Отмена";
+			cancelButton.UseVisualStyleBackColor = true;
 			// 
 			// SelectCertificateForm
 			// 
 			AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			ClientSize = new System.Drawing.Size(529, 546);
-			Controls.Add(button2);
-			Controls.Add(button1);
+			Controls.Add(cancelButton);
+			Controls.Add(chooseButton);
 			Controls.Add(flowCertLayoutPanel);
 			FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			MaximizeBox = false;
@@ -80,7 +80,7 @@ namespace sps_signer
 		#endregion
 
 		private System.Windows.Forms.FlowLayoutPanel flowCertLayoutPanel;
-		private System.Windows.Forms.Button button1;
-		private System.Windows.Forms.Button button2;
+		private System.Windows.Forms.Button chooseButton;
+		private System.Windows.Forms.Button cancelButton;
 	}
 }
