@@ -171,8 +171,8 @@ namespace sps_signer
                 // get the enumerator
                 foreach (var element in prepareObj.RootElement.EnumerateArray())
                 {
-                    string param1 = null;
-                    string param2 = null;
+                    string id = null;
+                    string hash = null;
 
                     var obj = element.EnumerateObject();
 
@@ -183,18 +183,18 @@ namespace sps_signer
                             case "id":
                                 // GetString throws on a non-string value such as a numeric id. The
                                 // catch below then ends the whole loop, dropping later elements.
-                                param1 = prop.Value.GetString();
+                                id = prop.Value.GetString();
                                 break;
                             case "hash":
-                                param2 = prop.Value.GetString();
+                                hash = prop.Value.GetString();
                                 break;
                         }
                     }
                     // Entries missing either field, or with an empty one, are skipped rather than
                     // sent with blanks.
-                    if (!string.IsNullOrEmpty(param1) && !string.IsNullOrEmpty(param2))
+                    if (!string.IsNullOrEmpty(id) && !string.IsNullOrEmpty(hash))
                     {
-                        hp.Add(new HashPayload(param1, param2));
+                        hp.Add(new HashPayload(id, hash));
                     }
                 }
             }
