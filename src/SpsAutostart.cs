@@ -18,12 +18,12 @@ namespace sps_signer
         {
             // используем текущего пользователя
             var CurrentUser = WindowsIdentity.GetCurrent().Name;
-            var UserName = TaskNameByUser(CurrentUser);
+            var TaskName = TaskNameByUser(CurrentUser);
             var TaskService = Microsoft.Win32.TaskScheduler.TaskService.Instance;
             var RootFolder = TaskService.RootFolder;
             // An existing task is only re-enabled, so its path and settings stay as first
             // registered.
-            var task = TaskService.GetTask(UserName);
+            var task = TaskService.GetTask(TaskName);
             if (task != null) // запись уже есть, включим её
             {
                 task.Enabled = true;
@@ -32,7 +32,7 @@ namespace sps_signer
             // создаем новую задачу
             var AppPath = Path.GetFullPath(Application.ExecutablePath);
             var taskDef = TaskService.NewTask();
-            taskDef.Data = UserName;
+            taskDef.Data = TaskName;
             taskDef.Principal.UserId = CurrentUser; // запуск от имени этого пользователя
             taskDef.Principal.LogonType = TaskLogonType.InteractiveToken; // выполнить, только когда вход этого пользователя выполнен
             taskDef.RegistrationInfo.Author = CurrentUser;
@@ -57,7 +57,7 @@ namespace sps_signer
             // Failures are shown, not thrown, so the caller still saves the autostart setting.
             try
             {
-                RootFolder.RegisterTaskDefinition(UserName, taskDef, TaskCreation.CreateOrUpdate,
+                RootFolder.RegisterTaskDefinition(TaskName, taskDef, TaskCreation.CreateOrUpdate,
                     null, null, TaskLogonType.InteractiveToken, null); // выполнить, только когда вход этого пользователя выполнен
             }
             catch (Exception e)
@@ -73,8 +73,8 @@ namespace sps_signer
         {
             // удаляем задачу
             var CurrentUser = WindowsIdentity.GetCurrent().Name;
-            var UserName = TaskNameByUser(CurrentUser);
-            var task = Microsoft.Win32.TaskScheduler.TaskService.Instance.GetTask(UserName);
+            var TaskName = TaskNameByUser(CurrentUser);
+            var task = Microsoft.Win32.TaskScheduler.TaskService.Instance.GetTask(TaskName);
             if (task != null) // запись есть, выключим его
             {
                 task.Enabled = false;
