@@ -338,7 +338,7 @@ namespace sps_signer
             _exit = false;
             SpsLogger.LogInformation("Сервис запущен, версия {0}", GetAppVersion());
             ShowPopupInformation("Сервис запущен");
-            Task startMenu = Task.Factory.StartNew(new Action(invokeStartMenu));
+            Task startMenu = Task.Factory.StartNew(invokeStartMenu);
             // Starting at int.MaxValue makes the first pass process at once. Each pass sleeps 500
             // ms and a batch runs after Interval*2+1 passes: with Interval 30, about 30.5 s plus
             // processing time.
@@ -570,7 +570,7 @@ namespace sps_signer
             {
                 // Nothing starts unless at least one entry passed both the container check and
                 // registration.
-                _task = Task.Run(new Func<Task>(workerLoop));
+                _task = Task.Run(workerLoop);
             }
             else
             {
